@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 
 using System.Data.SqlClient;
@@ -13,7 +14,7 @@ namespace TaxiService.Classes
     /// </summary>
     class ClsDAL
     {
-        private static string ConnectionString="Server=.;Database=dbtaxiservice;Trusted_Connection=True";
+        private static string ConnectionString=ConfigurationManager.ConnectionStrings["dbtaxiservice"].ConnectionString;
         /// <summary>
         /// Returns an empty table on failure, indistinguishable from a query that matched no rows.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data.SqlClient;
 using System.Data;
 
@@ -10,7 +11,7 @@ namespace TaxiService.Classes
     /// </summary>
     class ClsDAL2
     {
-    private static string ConnectionString = "Server=.;Database=dbtaxiservice;Trusted_Connection=True";
+    private static string ConnectionString = ConfigurationManager.ConnectionStrings["dbtaxiservice"].ConnectionString;
     /// <summary>
     /// ProcName is the name of a stored procedure, not SQL text.
     /// </summary>
