@@ -27,8 +27,9 @@ namespace TaxiService
             tabMain.Dock = DockStyle.Fill;
             Controls.Add(tabMain);
 
-            FlowLayoutPanel pnl = AddTab("Customers", out dgvCustomer, new[] { txtName, txtAddress, txtPhone });
-            AddBoxes(pnl, new[] { "Name", "Address", "Phone" }, new[] { txtName, txtAddress, txtPhone });
+            TextBox[] customerBoxes = { txtName, txtAddress, txtPhone };
+            FlowLayoutPanel pnl = AddTab("Customers", out dgvCustomer, customerBoxes);
+            AddBoxes(pnl, new[] { "Name", "Address", "Phone" }, customerBoxes);
             AddButton(pnl, "Add", () => new ClsCustomer(txtName.Text, txtAddress.Text, txtPhone.Text).Insert());
             AddButton(pnl, "Edit", () => new ClsCustomer(ChosenId(dgvCustomer), txtName.Text, txtAddress.Text, txtPhone.Text).Edit());
             AddButton(pnl, "Delete", () => new ClsCustomer(ChosenId(dgvCustomer)).Delete());

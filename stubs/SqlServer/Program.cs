@@ -19,6 +19,8 @@ while (true)
 
 static class Tds
 {
+    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0, 0x34 }; // Latin1_General, code page 1252
+
     /// <summary>
     /// Answers one client's messages until it hangs up.
     /// </summary>
@@ -117,7 +119,12 @@ static class Tds
                 BVarChar(t, new MySqlConnectionStringBuilder(connectionString).Database);
                 BVarChar(t, "");
             });
-            Token(w, 0xE3, t => t.Write(new byte[] { 7, 5, 0x09, 0x04, 0xD0, 0, 0x34, 0 })); // collation
+            Token(w, 0xE3, t =>
+            {
+                t.Write(new byte[] { 7, 5 }); // collation, 5 bytes
+                t.Write(Collation);
+                t.Write((byte)0);
+            });
             Token(w, 0xE3, t =>
             {
                 t.Write((byte)4); // packet size
@@ -223,7 +230,10 @@ static class Tds
             else if (sizes[i] > 0)
                 w.Write(new byte[] { 0x26, (byte)sizes[i] });
             else
-                w.Write(new byte[] { 0xE7, 0xFF, 0xFF, 0x09, 0x04, 0xD0, 0, 0x34 });
+            {
+                w.Write(new byte[] { 0xE7, 0xFF, 0xFF }); // NVARCHAR(MAX)
+                w.Write(Collation);
+            }
             BVarChar(w, reader.GetName(i));
         }
         int count = 0;

@@ -23,6 +23,11 @@ namespace TaxiService.Tests
             return new ClsCustomer().Select().Select(filter);
         }
 
+        static DataRow[] Drivers(string filter)
+        {
+            return new ClsDriver().Select().Select(filter);
+        }
+
         static int NewCustomer(string name)
         {
             Assert.True(new ClsCustomer(name, "Tehran", "0912").Insert());
@@ -32,7 +37,7 @@ namespace TaxiService.Tests
         static int NewDriver(string name)
         {
             Assert.True(new ClsDriver(name, "Shiraz", "0935", "Pride", "12B345", "white").Insert());
-            return (int)new ClsDriver().Select().Select("drivername='" + name + "'").Single()["driverid"];
+            return (int)Drivers("drivername='" + name + "'").Single()["driverid"];
         }
 
         [Fact]
@@ -53,15 +58,15 @@ namespace TaxiService.Tests
         {
             string name = Unique("راننده ");
             int id = NewDriver(name);
-            DataRow row = new ClsDriver().Select().Select("driverid=" + id).Single();
+            DataRow row = Drivers("driverid=" + id).Single();
             Assert.Equal(new object[] { id, name, "Shiraz", "0935", "Pride", "12B345", "white" }, row.ItemArray);
 
             Assert.True(new ClsDriver(id, name, "Tabriz", "0936", "Peugeot", "99C111", "red").Edit());
-            row = new ClsDriver().Select().Select("driverid=" + id).Single();
+            row = Drivers("driverid=" + id).Single();
             Assert.Equal(new object[] { id, name, "Tabriz", "0936", "Peugeot", "99C111", "red" }, row.ItemArray);
 
             Assert.True(new ClsDriver(id).Delete());
-            Assert.Empty(new ClsDriver().Select().Select("driverid=" + id));
+            Assert.Empty(Drivers("driverid=" + id));
         }
 
         [Fact]
